@@ -14,10 +14,10 @@ namespace SpecialFunctions
 		/// <returns></returns>
 		static public long Productorial(int nMin, int nMax)
 		{
-			// An empty range (nMin > nMax) returns -1, not the empty product 1. Example:
+			// An empty range (nMin > nMax) returns the empty product 1. Example:
 			// Productorial(3, 5) = 3·4·5 = 60.
 			if (nMin > nMax)
-				return (-1);
+				return (1);
 			long x = 1;
 			// The long product is unchecked. 20! is the largest factorial that fits, and outside a
 			// checked context larger products wrap silently.
@@ -36,7 +36,7 @@ namespace SpecialFunctions
 		static public double ProductorialDbl(int nMin, int nMax)
 		{
 			if (nMin > nMax)
-				return (-1);
+				return (1);
 			double x = 1;
 			for (int i = nMin; i <= nMax; i++ )
 				x *= i;
@@ -82,7 +82,7 @@ namespace SpecialFunctions
 			if(m > n)
 				return (-1);
 			// V(n,m) = n!/(n-m)!, e.g. V(5,2) = 4·5 = 20. m = 0 gives the empty range (n+1, n) and
-			// so -1.
+			// so 1.
 			return Productorial(n-m+1, n);
 		}
 		static public double VariationDbl(int n, int m)

@@ -478,16 +478,14 @@ namespace SpecialFunctions
 		/// </param>
 		public Direction(Vector v)
 		{
-			// az = acos(x/ρ) lies in [0, π], so the sign of y is lost: (0,1,0) and (0,-1,0) both
-			// give π/2, unlike Vector.Phi. A vector on the z axis makes ρ = 0 and az NaN; the zero
-			// vector makes every component NaN.
+			// az is taken by Vector.Phi's quadrant rule, in [0, 2π): (0,1,0) gives π/2 and (0,-1,0)
+			// 3π/2. A vector on the z axis makes az NaN; the zero vector makes every component NaN.
 			Vector u=v.Unit();
-			double sqv=Math.Sqrt(v.X*v.X+v.Y*v.Y);
 			X=u.X;
 			Y=u.Y;
 			Z=u.Z;
 			po=Math.Acos(Z);
-			az=Math.Acos(v.X/sqv);
+			az=Phi;
 		}
 		/// <summary>
 		/// Create a Direction in space using a cartesian information
@@ -497,15 +495,14 @@ namespace SpecialFunctions
 		/// <param name="worldZ">z value of the vector</param>
 		public Direction(double worldX, double worldY, double worldZ)
 		{
-			// Same rules as the Vector overload: az is in [0, π] without the sign of y, and it is
-			// NaN on the z axis or for the zero vector.
+			// Same rules as the Vector overload: az is in [0, 2π), and it is NaN on the z axis or
+			// for the zero vector.
 			double mod=Math.Sqrt(worldX*worldX+worldY*worldY+worldZ*worldZ);
-			double sqv=Math.Sqrt(worldX*worldX+worldY*worldY);
 			X=worldX/mod;
 			Y=worldY/mod;
 			Z=worldZ/mod;
 			po=Math.Acos(Z);
-			az=Math.Acos(worldX/sqv);
+			az=Phi;
 		}
 		/// <summary>
 		/// Get Cos1 value of the director field. This is the director cosine on the X
@@ -558,12 +555,11 @@ namespace SpecialFunctions
 			// Keep this in step with the matching constructor; Projection overrides it and reads
 			// the results.
 			double mod=Math.Sqrt(worldX*worldX+worldY*worldY+worldZ*worldZ);
-			double sqv=Math.Sqrt(worldX*worldX+worldY*worldY);
 			X=worldX/mod;
 			Y=worldY/mod;
 			Z=worldZ/mod;
 			po=Math.Acos(Z);
-			az=Math.Acos(worldX/sqv);
+			az=Phi;
 		}
 		/// <summary>
 		/// Gets the azimuth of the direction
@@ -695,7 +691,7 @@ namespace SpecialFunctions
 		{
 			base.Update(worldX, worldY, worldZ);
 			// Polar is acos(Z), in [0, π], so s3 ≥ 0. c1_s3 and c2_s3 come out as x/ρ and y/ρ of
-			// the input, so the sign of y survives here although Azimuth drops it.
+			// the input, the cosine and sine of Azimuth.
 			s3=Math.Sin(Polar);
 			c1c3=(Cos1*Cos3)/s3;
 			c2c3=(Cos2*Cos3)/s3;

@@ -196,18 +196,12 @@ namespace SpecialFunctions
         }
         /// <summary>
         /// Walks the elements in sorted order, starting wherever arrPtr stands, so DoProximitySort
-        /// must run first. An open form stops one element early, at Dim1 * Dim2 - 1.
+        /// must run first. Open forms walk all Dim1 * Dim2 elements too; GetElement collapses
+        /// their open edges.
         /// </summary>
         public bool GetNextElement(ref Vector[] element)
         {
-            if (closed)
-            {
-                if (arrPtr >= Dim1 * Dim2) return false;
-            }
-            else
-            {
-                if (arrPtr >= Dim1 * Dim2 - 1) return false;
-            }
+            if (arrPtr >= Dim1 * Dim2) return false;
 
             int z = proximitySort[arrPtr];
             int m = z % Dim1;
@@ -232,14 +226,7 @@ namespace SpecialFunctions
 
         public bool GetNextElement(ref Vector[] element, ref byte param)
         {
-            if (closed)
-            {
-                if (arrPtr >= Dim1 * Dim2) return false;
-            }
-            else
-            {
-                if (arrPtr >= Dim1 * Dim2 - 1) return false;
-            }
+            if (arrPtr >= Dim1 * Dim2) return false;
 
             int z = proximitySort[arrPtr];
             int m = z % Dim1;
@@ -622,9 +609,9 @@ namespace SpecialFunctions
                         {
                             SetPoint(ix1, ix2, v0[0], v0[1], v0[2]);
                         }
-                        // When there are more than three columns, the param comes from the fifth
-                        // column, v0[4].
-                        if (nCols > 3) ParamArray[ix1, ix2] = (byte)v0[4];
+                        // When there are more than three columns, the param comes from the fourth
+                        // column, v0[3].
+                        if (nCols > 3) ParamArray[ix1, ix2] = (byte)v0[3];
                     }
                 }
             }
@@ -651,7 +638,7 @@ namespace SpecialFunctions
                 dim2 = Math.Abs(d2);
             }
             vArray = new Vector[(dim1 = Math.Abs(d1)), dim2];
-            if (withParams) paramArray = new byte[(dim1 = Math.Abs(d1)), (dim2 = Math.Abs(d2))];
+            if (withParams) paramArray = new byte[dim1, dim2];
         }
     }
     public class PointArray : SpaceForm
