@@ -740,7 +740,7 @@ namespace SphericalHarmonicsTest
 			if (!SingleFrame)
 				AnimationStep = 1;
 			string str = Fname();
-			int mopt = Int32.Parse(m.Text, NumberStyles.Integer, nfi);
+			int mopt = Math.Abs(Int32.Parse(m.Text, NumberStyles.Integer, nfi));
       // The modulus, and any m = 0 function, has no φ dependence, so a rotation adds nothing and
       // one frame is enough.
       if (radioButton3.Checked || mopt == 0) 
@@ -794,6 +794,7 @@ namespace SphericalHarmonicsTest
       
 			if (WireFrame.Checked)
 			{
+        progressBar1.Maximum = frames;
         if (SingleFrame)
           PlotWireFrame(CurrentAnimationStep);
         else
@@ -1753,6 +1754,7 @@ namespace SphericalHarmonicsTest
 		private void WireFrame_Click(object sender, System.EventArgs e)
 		{
 			WireFrame.Checked = !WireFrame.Checked;
+			WireFrame_CheckedChanged(sender, e);
 		}
 		private void Recalculate_Click(object sender, System.EventArgs e)
 		{
@@ -1785,6 +1787,7 @@ namespace SphericalHarmonicsTest
 			{
         imax = srfr.Dim1;
         jmax = srfr.Dim2;
+        progressBar1.Maximum = frames;
         if (SingleFrame)
           PlotWireFrame(CurrentAnimationStep);
         else
@@ -1868,6 +1871,7 @@ namespace SphericalHarmonicsTest
 			{
         imax = srfr.Dim1;
         jmax = srfr.Dim2;
+        progressBar1.Maximum = frames;
         if (SingleFrame)
           PlotWireFrame(CurrentAnimationStep);
         else
