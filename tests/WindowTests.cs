@@ -91,6 +91,21 @@ public class WindowTests
     }
 
     [Fact]
+    public void EnterInTheLBox_PlotsTheTypedY()
+    {
+        using (TestWindow w = Open())
+        {
+            Bitmap before = Frame(w, 0);
+            TextBox l = Field<TextBox>(w, "l");
+            l.Text = "4";
+            Message enter = Message.Create(l.Handle, 0x0102, (IntPtr)13, IntPtr.Zero);
+            object[] args = { enter };
+            typeof(Control).GetMethod("ProcessKeyMessage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(l, args);
+            Assert.NotSame(before, Frame(w, 0));
+        }
+    }
+
+    [Fact]
     public void WireFrameToggle_RebuildsFramesThenReplotsShaded()
     {
         using (TestWindow w = Open())

@@ -691,6 +691,7 @@ namespace SphericalHarmonicsTest
 			this.Name = "TestWindow";
 			this.Text = "Spherical Harmonics Test";
 			this.Resize += new System.EventHandler(this.TestWindow_Resize);
+			this.KeyPreview = true;
 			this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.TestWindow_KeyPress);
 			this.Load += new System.EventHandler(this.TestWindow_Load);
 			((System.ComponentModel.ISupportInitialize)(this.timer1)).EndInit();
