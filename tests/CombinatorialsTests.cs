@@ -26,6 +26,12 @@ public class CombinatorialsTests
     }
 
     [Fact]
+    public void Combination_PastTheLongVariation()
+    {
+        Assert.Equal(155117520L, Combinatorials.Combination(30, 15));
+    }
+
+    [Fact]
     public void Variation_MLargerThanN_GivesSentinel()
     {
         Assert.Equal(-1L, Combinatorials.Variation(2, 3));

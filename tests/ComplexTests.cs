@@ -27,6 +27,7 @@ public class ComplexTests
         Assert.True(Complex.IsNotEqual(a, new Complex(0, -2)));
         Assert.True(a.Equals(new Complex(1.5, -2)));
         Assert.False(a.Equals(null));
+        Assert.Single(new System.Collections.Generic.HashSet<Complex> { a, new Complex(1.5, -2) });
         System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
         System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
         try { Assert.Equal("1.5 + -2i", a.ToString()); }

@@ -116,9 +116,13 @@ namespace SpecialFunctions
 		/// <returns>long</returns>
 		static public long Combination(int n, int m)
 		{
-			// The division is exact because C(n,m) is an integer, but Variation overflows long
-			// well before the quotient would. For m > n the -1 sentinel truncates to 0 once m ≥ 2.
-			return Variation(n, m)/Factorial(m);  //long division 
+			// Each step turns C(n-m+i-1, i-1) into C(n-m+i, i): the product is divided at once, and
+			// exactly, so the long holds numbers near the result instead of Vn,m. For m > n a zero
+			// factor gives 0.
+			long x = 1;
+			for(int i = 1; i <= m; i++)
+				x = x*(n-m+i)/i;  //long division 
+			return(x);
 		}
 		/// <summary>
 		/// Returns the number of differnt subsets of m elements from a group of n elements: Vn,m/m! 

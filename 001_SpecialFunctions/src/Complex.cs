@@ -198,7 +198,8 @@ namespace SpecialFunctions
 			return(this==r);
 		}
 		public override int GetHashCode() {
-			return base.GetHashCode ();
+			// Built from the parts, as Equals is, so equal values hash alike.
+			return(real.GetHashCode()^img.GetHashCode());
 		}
 		/// <summary>
 		/// Evaluates the non-equality of two complex numbers, returns TRUE if they are not equal
