@@ -74,9 +74,12 @@ public class WindowTests
         using (TestWindow w = Open())
         {
             Button plot = Field<Button>(w, "PLot");
+            int others = 0, thread = Thread.CurrentThread.ManagedThreadId;
+            Field<PictureBox>(w, "Graph").Invalidated += (s, e) => { if (Thread.CurrentThread.ManagedThreadId != thread) others++; };
             Field<RadioButton>(w, "radioButton2").Checked = true;
             plot.PerformClick();
             Assert.True(Colours(Frame(w, 0))[2] > 1000);
+            Assert.Equal(0, others);
             Field<MenuItem>(w, "ShowAxisItem").PerformClick();
             Field<RadioButton>(w, "radioButton3").Checked = true;
             plot.PerformClick();
@@ -150,6 +153,8 @@ public class WindowTests
             Field<TextBox>(w, "Opacity").Text = "150";
             Assert.Equal("100", Field<TextBox>(w, "Opacity").Text);
             Assert.Equal(255, Field<int>(w, "alpha"));
+            Field<TextBox>(w, "Opacity").Text = "-";
+            Assert.Equal(255, Field<int>(w, "alpha"));
         }
     }
 
@@ -203,6 +208,10 @@ public class WindowTests
             int frames = Field<int>(w, "frames");
             Assert.True(Field<bool>(w, "GeneralBreak"));
             Assert.InRange(frames, 1, 31);
+            w.BeginInvoke((MethodInvoker)stop.PerformClick);
+            Field<Button>(w, "PLot").PerformClick();
+            Assert.Equal(1, Field<int>(w, "frames"));
+            Call(w, "timer1_Elapsed", null, null);
         }
     }
 
@@ -238,7 +247,7 @@ public class WindowTests
         try
         {
             using (Bitmap b = new Bitmap(10, 10))
-                b.Save(path);
+                b.Save(path, System.Drawing.Imaging.ImageFormat.Tiff);
             using (TestWindow w = Open())
             {
                 Field<Button>(w, "PLot").PerformClick();

@@ -756,7 +756,7 @@ namespace SphericalHarmonicsTest
 				try 
 				{
 					bm[0] = new Bitmap(str);
-					if (bm[0].RawFormat != System.Drawing.Imaging.ImageFormat.Tiff)
+					if (bm[0].RawFormat.Equals(System.Drawing.Imaging.ImageFormat.Tiff))
 					{
 						useTiff = true;
 						dimTiff = new FrameDimension(bm[0].FrameDimensionsList[0]);
@@ -807,8 +807,8 @@ namespace SphericalHarmonicsTest
             if (GeneralBreak)
             {
               // Stopping cuts frames to the count already drawn, so the animation cycles only
-              // through finished bitmaps.
-              frames = n;
+              // through finished bitmaps. A stop within frame 0 keeps that one frame.
+              frames = Math.Max(n, 1);
               break;
             }
 					  
@@ -846,7 +846,7 @@ namespace SphericalHarmonicsTest
 					    Application.DoEvents();
               if (GeneralBreak)
               {
-                frames = n;
+                frames = Math.Max(n, 1);
                 break;
               }
 					  
@@ -937,6 +937,8 @@ namespace SphericalHarmonicsTest
 				(float)pj[n].ProjectionX(0.0, 0.0, 0.55f), 
 				(float)pj[n].ProjectionY(0.0, 0.0, 0.55f)
 				);
+			fnt.Dispose();
+			br.Dispose();
 		}
 
 		private void Plot_XY(float x, float y, int brush, bool firstPoint)
@@ -1065,24 +1067,16 @@ namespace SphericalHarmonicsTest
 
     private void PlotSolid(int n)
     {
-      // Drawing runs on a worker thread while this thread keeps pumping messages, so the Stop
-      // button can set GeneralBreak during a long solid render. The wait ends only when the worker
-      // clears plotting.
-      Thread thr = new Thread(new ThreadStart(PlotSolid));
-			// The worker reads buildStep once on entry, so it must be set before Start. One frame
-			// is built at a time because the caller waits here.
+      // Drawing runs on this thread, the only one that may touch the controls and grph, and it
+      // pumps messages every 100 tiles, so the Stop button can set GeneralBreak during a long
+      // solid render.
+			// The body reads buildStep once on entry, so it must be set before the call.
 			buildStep = n;
 			plotting = true;
-			thr.Start();
-      while (plotting)
-      {
-        Application.DoEvents();
-			  Thread.Sleep(50);
-      }
+			PlotSolid();
     }
     /// <summary>
-    /// Worker body for one shaded frame. It sets plotting to false on its way out, which releases
-    /// the wait loop in PlotSolid(int).
+    /// Body for one shaded frame. It sets plotting to false on its way out.
     /// </summary>
     private void PlotSolid()
     {
@@ -1118,6 +1112,8 @@ namespace SphericalHarmonicsTest
               break;
             if (ShowConstruction.Checked && (i%100) == 0)
               Graph.Refresh();
+            if ((i%100) == 0)
+              Application.DoEvents();
           }
           catch (Exception)
           {
@@ -1300,6 +1296,7 @@ namespace SphericalHarmonicsTest
               else
                 br = new SolidBrush(Color.FromArgb(spArray[SfType].Alpha, (byte)idx, (byte)0, (byte)0));
               grph.FillPolygon(br, point);
+              br.Dispose();
               break;
             case 0:
               pbase[0] = pj[n].XY(wPoint[0]);
@@ -1369,6 +1366,7 @@ namespace SphericalHarmonicsTest
                   break;
               }
               grph.FillPolygon(br, point);              
+              br.Dispose();
               break;
             case 0:// Punto
               pbase[0] =  pj[n].XY(wPoint[0]);
@@ -1488,7 +1486,7 @@ namespace SphericalHarmonicsTest
 				}
 				if (mm > 11)
 				{
-					ll = 20 - mm;
+					mm = 11;
 					m.Text = mm.ToString();
 				}
 				// |m| may not exceed l. m takes l's text.
@@ -1738,8 +1736,12 @@ namespace SphericalHarmonicsTest
 				return;
 			// The percentage is multiplied before dividing, so 70 gives 70*255/100 = 178.
 			// Out-of-range input rewrites the text, which re-enters this handler once with the
-			// clamped value.
-			alpha = Int32.Parse(Opacity.Text, NumberStyles.Integer, nfi)*255/100;
+			// clamped value. Text that is not a whole number, such as a lone "-", leaves alpha as
+			// it is.
+			int percent;
+			if (!Int32.TryParse(Opacity.Text, NumberStyles.Integer, nfi, out percent))
+				return;
+			alpha = percent*255/100;
 			if (alpha > 255) {alpha = 255; Opacity.Text = "100";}
 			if (alpha < 0 ){ alpha = 0; Opacity.Text = "0";}
 		}
@@ -1798,7 +1800,7 @@ namespace SphericalHarmonicsTest
             PlotArrayWireFrame(n);
             if (GeneralBreak)
             {
-              frames = n;
+              frames = Math.Max(n, 1);
               progressBar1.Value = n;
               break;
             }
@@ -1820,7 +1822,7 @@ namespace SphericalHarmonicsTest
 					  Application.DoEvents();
             if (GeneralBreak)
             {
-              frames = n;
+              frames = Math.Max(n, 1);
               progressBar1.Value = n;
               break;
             }
@@ -1882,7 +1884,7 @@ namespace SphericalHarmonicsTest
             PlotWireFrame(n);
             if (GeneralBreak)
             {
-              frames = n;
+              frames = Math.Max(n, 1);
               progressBar1.Value = n;
               break;
             }
@@ -1904,7 +1906,7 @@ namespace SphericalHarmonicsTest
 					  Application.DoEvents();
             if (GeneralBreak)
             {
-              frames = n;
+              frames = Math.Max(n, 1);
               progressBar1.Value = n;
               break;
             }
@@ -2027,7 +2029,7 @@ namespace SphericalHarmonicsTest
       if (fn.Length == 0)
         return;
       bm[0] = new Bitmap(fn);
-      if (bm[0].RawFormat != System.Drawing.Imaging.ImageFormat.Tiff)
+      if (bm[0].RawFormat.Equals(System.Drawing.Imaging.ImageFormat.Tiff))
       {
         useTiff = true;
         dimTiff = new FrameDimension(bm[0].FrameDimensionsList[0]);
