@@ -95,10 +95,10 @@ namespace SpecialFunctions
 		/// Constructor by copy.
 		/// </summary>
 		/// <returns></returns>
-		public Complex(Complex worldZ)
+		public Complex(Complex c)
 		{
-			real=worldZ.real;
-			img=worldZ.img;
+			real=c.real;
+			img=c.img;
 		}
 		/// <summary>
 		/// retrieves the square modulus of a complex number

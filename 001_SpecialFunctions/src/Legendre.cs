@@ -68,20 +68,19 @@ namespace SpecialFunctions
 			if(m==0) {
 				return(Polynomials(n,u));
 			}
-			// This local hides the field m0. The exponent uses |m|, while Factor still receives
-			// the signed m.
-			int m0=Math.Abs(m);
+			// The exponent uses |m|, while Factor still receives the signed m.
+			int ma=Math.Abs(m);
 			double P=0;
 			// (1-u²)^(|m|/2) equals sin^|m|(θ) for u = cos θ. For |u| > 1 with odd |m| the base is
 			// negative with a fractional power, and Math.Pow returns NaN.
-			double F=Math.Pow((1-u*u), m0*0.5);
+			double F=Math.Pow((1-u*u), ma*0.5);
 			int n1;
 			for(int k=0; k<=n/2; k++)
 			{
 				// If |m| > n the first exponent is already negative, so the loop breaks at once
 				// and the result is 0. Example: n = 2, m = 1 keeps only k = 0, giving
 				// Factor(2,0,1)·u·sqrt(1-u²).
-				n1=n-2*k-m0;
+				n1=n-2*k-ma;
 				if(n1>0) {
 					P+=Factor(n,k,m)*Math.Pow(u,n1);
 				} else if(n1==0) {

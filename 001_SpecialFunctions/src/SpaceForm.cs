@@ -299,10 +299,9 @@ namespace SpecialFunctions
                 }
             }
             rMean = rMean / (sp0.Dim1 * sp0.Dim2);
-            // The sum is turned into a scale length: 12.566370614359172 is 4π, so rMean = sqrt(4π
-            // * mean² / (Dim1 * Dim2)). For a 10 x 10 surface with mean radius 1 this gives about
-            // 0.354.
-            rMean = Math.Sqrt(12.566370614359172 * rMean * rMean / sp0.Dim1 / sp0.Dim2);
+            // The sum is turned into a scale length: rMean = sqrt(4π * mean² / (Dim1 * Dim2)). For a
+            // 10 x 10 surface with mean radius 1 this gives about 0.354.
+            rMean = Math.Sqrt(4 * Math.PI * rMean * rMean / sp0.Dim1 / sp0.Dim2);
             double delta = sp0.Dim1 * rMean / 200;
             // Example with rMax = 2 and rMean = 0.354: 0.6 * 2 / 0.354 = 3.39, truncated to 3, and
             // 3 / 6 = 0 gives nTicks = 1. k is (int)(2.4 / 0.354) = 6, so nPts = 6 + 6 * 1 = 12.
@@ -576,7 +575,7 @@ namespace SpecialFunctions
                 {
                     // Surface files must hold a square number of rows. The side is sqrt(rows)
                     // truncated, so any extra rows are ignored.
-                    dim = (int)Math.Sqrt((double)dim);
+                    dim = (int)Math.Sqrt(dim);
                     Init(dim, dim, (nCols > 3), sftype);
                 }
 
