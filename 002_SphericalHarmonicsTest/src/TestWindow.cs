@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 using System.Globalization;
-using System.Threading;
 using SpecialFunctions;
 using System.Timers;
 using System.Drawing.Imaging;
@@ -872,8 +871,8 @@ namespace SphericalHarmonicsTest
 				// Example: in a 600-pixel box at zoom 1, the origin is at 300 and the scale is 450
 				// pixels per unit. ScaleY is negative because screen y grows downward.
 				float mag = (Single.Parse(Zoom.Text, nfi))*1.5f;
-				pj[n].OriginX = (float)(Graph.Width / 2);
-				pj[n].OriginY = (float)(Graph.Height / 2);
+				pj[n].OriginX = Graph.Width / 2;
+				pj[n].OriginY = Graph.Height / 2;
 				pj[n].ScaleX = mag * (pj[n].OriginX);
 				pj[n].ScaleY = -1.0 * mag * (pj[n].OriginY);
 				Zoom.ForeColor = Color.Black;
@@ -1255,8 +1254,7 @@ namespace SphericalHarmonicsTest
 			PointF[] point = new PointF[4];
       double luz = 0;
       byte idx = 0;
-      int brush = 0;
-      int SfType = 0;
+      int spIndx = 0;
       try 
       {
         //
@@ -1269,15 +1267,15 @@ namespace SphericalHarmonicsTest
           spArray[0] = srfr;
           if (firstPoint)
           {
-            if (!pj[n].GetFirstWorldPoint(spArray, ref wPoint, ref SfType ))
+            if (!pj[n].GetFirstWorldPoint(spArray, ref wPoint, ref spIndx ))
               return false;
           }
           else
-            if (!pj[n].GetNextWorldPoint(spArray, ref wPoint, ref SfType))
+            if (!pj[n].GetNextWorldPoint(spArray, ref wPoint, ref spIndx))
               return false;
           // A SfType of 2 is a shaded tile, 0 is a point and 1 is a line. Points and lines are
           // drawn only when the coordinate axes are shown.
-          switch (spArray[SfType].SfType)
+          switch (spArray[spIndx].SfType)
           {
             case 2:
               // A tile that cannot be projected is skipped, but the method returns true so the
@@ -1292,9 +1290,9 @@ namespace SphericalHarmonicsTest
               idx = (byte)luz;
               SolidBrush br;
               if ( (wPoint[0].Flag & 1) == 0 || !ShowSign.Checked)
-                br = new SolidBrush(Color.FromArgb(spArray[SfType].Alpha, (byte)idx, (byte)idx, (byte)idx));
+                br = new SolidBrush(Color.FromArgb(spArray[spIndx].Alpha, idx, idx, idx));
               else
-                br = new SolidBrush(Color.FromArgb(spArray[SfType].Alpha, (byte)idx, (byte)0, (byte)0));
+                br = new SolidBrush(Color.FromArgb(spArray[spIndx].Alpha, idx, 0, 0));
               grph.FillPolygon(br, point);
               br.Dispose();
               break;
@@ -1327,13 +1325,13 @@ namespace SphericalHarmonicsTest
           spArray[0] = srfi;
           if (firstPoint)
           {
-            if (!pj[n].GetFirstWorldPoint(spArray, ref wPoint, ref ifx, ref SfType))
+            if (!pj[n].GetFirstWorldPoint(spArray, ref wPoint, ref ifx, ref spIndx))
               return false;
           }
           else
-            if (!pj[n].GetNextWorldPoint(spArray, ref wPoint, ref ifx, ref SfType))
+            if (!pj[n].GetNextWorldPoint(spArray, ref wPoint, ref ifx, ref spIndx))
               return false;
-          switch( spArray[SfType].SfType)
+          switch( spArray[spIndx].SfType)
           {
             case 2 :// Surface
               if (!( pj[n].TileProyection(256.0, ref luz, wPoint, ref pbase)))
@@ -1351,18 +1349,18 @@ namespace SphericalHarmonicsTest
               {
                 case 0:
                   if (wPoint[0].Flag == 0 || !ShowSign.Checked)
-                    br = new SolidBrush(Color.FromArgb(spArray[SfType].Alpha, (byte)idx, (byte)idx, (byte)idx));
+                    br = new SolidBrush(Color.FromArgb(spArray[spIndx].Alpha, idx, idx, idx));
                   else
-                    br = new SolidBrush(Color.FromArgb(spArray[SfType].Alpha, (byte)idx, (byte)0, (byte)0));
+                    br = new SolidBrush(Color.FromArgb(spArray[spIndx].Alpha, idx, 0, 0));
                   break;
                 case 1:
                   if (wPoint[0].Flag == 0 || !ShowSign.Checked)
-                    br = new SolidBrush(Color.FromArgb(spArray[SfType].Alpha, (byte)0, (byte)0, (byte)idx));
+                    br = new SolidBrush(Color.FromArgb(spArray[spIndx].Alpha, 0, 0, idx));
                   else
-                    br = new SolidBrush(Color.FromArgb(spArray[SfType].Alpha, (byte)idx, (byte)0, (byte)idx));
+                    br = new SolidBrush(Color.FromArgb(spArray[spIndx].Alpha, idx, 0, idx));
                   break;
                 default:
-                  br = new SolidBrush(Color.FromArgb(spArray[SfType].Alpha, (byte)0, (byte)0, (byte)0));
+                  br = new SolidBrush(Color.FromArgb(spArray[spIndx].Alpha, 0, 0, 0));
                   break;
               }
               grph.FillPolygon(br, point);              
@@ -1968,7 +1966,7 @@ namespace SphericalHarmonicsTest
         double yCoord = Math.Abs(e.Y - pj[CurrentAnimationStep].OriginY);
         // The azimuth tracks the frame's rotation at π/16 per frame, matching 32 frames over 2π.
         // Example: frame 8 gives π(0.5 + 0.5) = π.
-        double azimuth = Math.PI*(0.5 + (((double)CurrentAnimationStep)/((double)16)));
+        double azimuth = Math.PI*(0.5 + CurrentAnimationStep/16.0);
         // If yCoord is 0, the division gives infinity and Atan returns π/2.
         double theta = Math.Atan(xCoord/yCoord);
         //
@@ -2075,7 +2073,7 @@ namespace SphericalHarmonicsTest
       {
         spArray = new SpaceForm[2];
         // Slot 0 is seeded with the surface that matches the current plot mode.
-        spArray[0] = (radioButton2.Checked) ? (SpaceForm)srfi : (SpaceForm)srfr;
+        spArray[0] = (radioButton2.Checked) ? srfi : srfr;
         spArray[1] = new Surface(fn, false);
       }
       else
