@@ -193,12 +193,12 @@ public class WindowTests
     {
         using (TestWindow w = Open())
         {
-            FieldInfo step = F("buildStep");
-            step.SetValue(w, 0);
+            ProgressBar step = Field<ProgressBar>(w, "progressBar1");
+            step.Value = 0;
             Button stop = Field<Button>(w, "StopButton");
             Task.Run(() =>
             {
-                for (DateTime end = DateTime.Now.AddSeconds(60); (int)step.GetValue(w) < 1 && DateTime.Now < end;)
+                for (DateTime end = DateTime.Now.AddSeconds(60); step.Value < 1 && DateTime.Now < end;)
                     Thread.Sleep(1);
                 w.BeginInvoke((MethodInvoker)stop.PerformClick);
             });

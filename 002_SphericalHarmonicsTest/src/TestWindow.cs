@@ -103,7 +103,6 @@ namespace SphericalHarmonicsTest
     SpaceForm []spArray;
 
 		double period = Math.PI*2.0;
-		int buildStep = 0;
 		bool plotting = false;
 		bool SingleFrame =false;
 		int CurrentAnimationStep = 0;
@@ -1064,22 +1063,15 @@ namespace SphericalHarmonicsTest
       needRefresh[n] = false;
 		}
 
+    /// <summary>
+    /// Draws one shaded frame. plotting is set while it runs.
+    /// </summary>
     private void PlotSolid(int n)
     {
       // Drawing runs on this thread, the only one that may touch the controls and grph, and it
       // pumps messages every 100 tiles, so the Stop button can set GeneralBreak during a long
       // solid render.
-			// The body reads buildStep once on entry, so it must be set before the call.
-			buildStep = n;
 			plotting = true;
-			PlotSolid();
-    }
-    /// <summary>
-    /// Body for one shaded frame. It sets plotting to false on its way out.
-    /// </summary>
-    private void PlotSolid()
-    {
-      int n = buildStep;
       // Example: with period 2π and 32 frames, each frame turns π/16. With m = 2 and no sign hue,
       // period is π/2 over 16 frames, so each frame turns π/32.
       double dphi = period/frames;
